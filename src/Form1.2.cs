@@ -1,36 +1,25 @@
-using DataMonitoring.Events;
 using DataMonitoring.Model;
 using DoNetDrive.Core;
-using DoNetDrive.Core.Connector;
-using DoNetDrive.Core.Device;
 using DoNetDrive.Core.Command;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using DoNetDrive.Core.Command.Remote;
-using DoNetDrive.Core.Commons;
-using DoNetDrive.Core.Monitor;
 using System.Data;
-using DoNetDrive.Core.Commons.Interface;
 using DoNetDrive.Core.Extension;
 using DoNetDrive.Protocol.Fingerprint;
 using DoNetDrive.Protocol.Fingerprint.SystemParameter;
-using DoNetDrive.Protocol.Fingerprint.Util;
 using DoNetDrive.Protocol.Fingerprint.Person;
 using DoNetDrive.Protocol.Fingerprint.Data;
-using DoNetDrive.Protocol.Fingerprint.Monitor;
 using DoNetDrive.Protocol.Fingerprint.Transaction;
 using DotNetty.Buffers;
 using DoNetDrive.Protocol.Door;
 using DoNetDrive.Protocol.Door.Door8800.Time;
 using DoNetDrive.Protocol.Door.Door8800.SystemParameter;
-using DoNetDrive.Protocol.Door.Door8800.Monitor;
 using DoNetDrive.Protocol.Door.Door8800.Transaction;
 using System.Net.Sockets;
 
-using Oracle.DataAccess.Client;
 
 using System.Xml;
 
@@ -504,8 +493,15 @@ namespace DataMonitoring
                         {
                             ReadTime readTime = new ReadTime(commandDetail);
                             mAllocator.AddCommand(readTime);
+                            string sDevName = strDevName, sDevSno = strDevSrGot;
                             commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                             {
+                                ReadTime_Result result = cmde.Command.getResult() as ReadTime_Result;
+                                this.Invoke(new Action(() =>
+                                {
+                                    Dt_Other.Rows.Add(sDevName, sDevSno, result.DateTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                                    RefreshOtherGridStatus();
+                                }));
                             };
                         }
                         else
@@ -607,8 +603,16 @@ namespace DataMonitoring
                         {
                             ReadFaceBodyTemperaturePar readFaceBodyTemperaturePar = new ReadFaceBodyTemperaturePar(commandDetail);
                             mAllocator.AddCommand(readFaceBodyTemperaturePar);
+                            string sDevName = strDevName, sDevSno = strDevSrGot;
                             commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                             {
+                                ReadFaceBodyTemperaturePar_Result result = cmde.Command.getResult() as ReadFaceBodyTemperaturePar_Result;
+                                this.Invoke(new Action(() =>
+                                {
+                                    // The format is shown as the word cboTempParam lists for it.
+                                    Dt_Other.Rows.Add(sDevName, sDevSno, cboTempParam.Items[result.TemperatureFormat].ToString());
+                                    RefreshOtherGridStatusSecond();
+                                }));
                             };
                         }
                         else
@@ -708,8 +712,15 @@ namespace DataMonitoring
                         {
                             ReadFaceBodyTemperatureAlarmPar readFaceBodyTemperatureAlarmPar = new ReadFaceBodyTemperatureAlarmPar(commandDetail);
                             mAllocator.AddCommand(readFaceBodyTemperatureAlarmPar);
+                            string sDevName = strDevName, sDevSno = strDevSrGot;
                             commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                             {
+                                ReadFaceBodyTemperatureAlarmPar_Result result = cmde.Command.getResult() as ReadFaceBodyTemperatureAlarmPar_Result;
+                                this.Invoke(new Action(() =>
+                                {
+                                    Dt_Other.Rows.Add(sDevName, sDevSno, result.AlarmValue.ToString());
+                                    RefreshOtherGridStatusThird();
+                                }));
                             };
 
                         }

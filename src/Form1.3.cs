@@ -6,20 +6,14 @@ using System.IO;
 using System.Text;
 using System.Xml.Linq;
 using DoNetDrive.Core;
-using DoNetDrive.Protocol.Fingerprint.BasicOption;
 using DoNetDrive.Protocol.Fingerprint.Person;
 using System.ComponentModel;
-using DoNetDrive.Protocol.Fingerprint.Log;
-using DoNetDrive.Protocol.Door.Door8800.SystemSetting.TimeAndRule;
 using DoNetDrive.Protocol.Fingerprint.AdditionalData;
 using DoNetDrive.Protocol.Door.Door8800.SystemParameter.TCPSetting;
-using Oracle.DataAccess.Client;
 using DoNetDrive.Core.Command;
-using DoNetDrive.Protocol.Door.Door8800.UserInfo.TemperatureParameter;
 using System.Windows;
 using System.Drawing;
 using DataMonitoring.Model;
-using DataMonitoring.DA;
 
 namespace DataMonitoring {
     public partial class Form1 : Form {
@@ -108,7 +102,7 @@ namespace DataMonitoring {
             Fill_Admin();
             PersonList = new BindingList<Person_UI>();
             CardHashTable = new HashSet<uint>();
-            DownloadAdminFromDevice(dt);
+            DownloadAdminFromDevice(dtSelectedRecords);
             this.Cursor = Cursors.Default;
             dgvDev.Refresh();
             this.Cursor = Cursors.Default;
@@ -138,7 +132,7 @@ namespace DataMonitoring {
             GetOtherTable();
             Fill_Other();
             // "GET" reads from the devices. The write handlers pass "SET" to the same helper.
-            GetSetTemperatureParameter(dt, "GET", "");
+            GetSetTemperatureParameter(dtSelectedRecords, "GET", "");
             this.Cursor = Cursors.Default;
             dgvDev.Refresh();
             this.Cursor = Cursors.Default;
@@ -170,7 +164,7 @@ namespace DataMonitoring {
             }
             GetOtherTable();
             Fill_Other();
-            GetSetDeviceTime(dt, "GET", "");
+            GetSetDeviceTime(dtSelectedRecords, "GET", "");
             this.Cursor = Cursors.Default;
             dgvDev.Refresh();
             this.Cursor = Cursors.Default;
@@ -203,7 +197,7 @@ namespace DataMonitoring {
             }
             GetOtherTable();
             Fill_Other();
-            GetSetDeviceTime(dt, "SET", "");
+            GetSetDeviceTime(dtSelectedRecords, "SET", "");
             this.Cursor = Cursors.Default;
             dgvDev.Refresh();
             this.Cursor = Cursors.Default;
@@ -236,7 +230,7 @@ namespace DataMonitoring {
             }
             GetOtherTable();
             Fill_Other();
-            GetSetTemperatureParameter(dt, "SET", "");
+            GetSetTemperatureParameter(dtSelectedRecords, "SET", "");
             this.Cursor = Cursors.Default;
             dgvDev.Refresh();
             this.Cursor = Cursors.Default;
@@ -265,7 +259,7 @@ namespace DataMonitoring {
             }
             GetOtherTable();
             Fill_Other();
-            GetSetTemperatureParameter(dt, "GET", "");
+            GetSetTemperatureValue(dtSelectedRecords, "GET", "");
             this.Cursor = Cursors.Default;
             dgvDev.Refresh();
             this.Cursor = Cursors.Default;
@@ -298,10 +292,30 @@ namespace DataMonitoring {
             }
             GetOtherTable();
             Fill_Other();
-            GetSetTemperatureParameter(dt, "GET", "");
+            GetSetTemperatureParameter(dtSelectedRecords, "GET", "");
             this.Cursor = Cursors.Default;
             dgvDev.Refresh();
             this.Cursor = Cursors.Default;
+        }
+
+        private void btnUpdateServer_Click(object sender, EventArgs e) {
+            if (dgvDev.RowCount <= 0) {
+                MessageBox.Show("No device found for update server", "Please check device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return;
+            }
+            DataTable dt = Dt_Device.DefaultView.ToTable().Copy();
+            dt.DefaultView.RowFilter = "chk = 1";
+            DataTable dtSelectedRecords = dt.DefaultView.ToTable();
+            if (dtSelectedRecords.Rows.Count == 0) {
+                MessageBox.Show("Please select at least one device for update server", "Please select device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return;
+            }
+            // Each ticked online device is pointed at the IP and port typed on this form.
+            foreach (DataRow dr in dtSelectedRecords.Rows) {
+                if (dr["Dev_WorkingStat"].ToString().ToUpper() == "ONLINE") {
+                    UpdateSeverInfo(new TCPDetail(), dr["Dev_Ip"].ToString(), Convert.ToInt32(dr["Dev_PortNum"].ToString()), dr["Dev_sno"].ToString(), "FFFFFFFF");
+                }
+            }
         }
 
         #endregion
@@ -409,8 +423,8 @@ namespace DataMonitoring {
                 // remaining rows. Leading zeros are dropped, so "00123" looks for 123.jpg and
                 // writes 123N.jpg.
                 enrollNumber = Int32.Parse(dr["CardNo"].ToString());
-                imageSrc = sPath + "\\" + enrollNumber + ".jpg";
-                destinationFile = sPath + "\\" + enrollNumber + "N.jpg";
+                imageSrc = Path.Combine(sPath, enrollNumber + ".jpg");
+                destinationFile = Path.Combine(sPath, enrollNumber + "N.jpg");
                 if (File.Exists(destinationFile)) {
                     // A Bitmap left undisposed, for instance when Resize_Picture threw on an
                     // earlier run, keeps its file locked until finalized. Collecting and running

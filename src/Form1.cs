@@ -9,23 +9,11 @@ using System.Net.Sockets;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using DataMonitoring.Connector;
 using DoNetDrive.Core;
 using DoNetDrive.Core.Command;
-using DoNetDrive.Core.Connector;
 using DoNetDrive.Protocol.Fingerprint;
-using DoNetDrive.Protocol.Fingerprint.ACC;
 using DoNetDrive.Protocol.Fingerprint.AdditionalData;
-using DoNetDrive.Protocol.Fingerprint.Communication;
-using DoNetDrive.Protocol.Fingerprint.PacketCmd;
-using DoNetDrive.Protocol.Fingerprint.Setting;
-using DoNetDrive.Protocol.Fingerprint.Shortcut;
-using DoNetDrive.Protocol.Fingerprint.SystemAndCapacity;
 using DoNetDrive.Protocol.Fingerprint.Transaction;
-using DoNetDrive.Protocol.Fingerprint.User;
-using DoNetDrive.Protocol.Fingerprint.WorkCode;
-using DoNetDrive.Protocol.Fingerprint.Message;
-using DoNetDrive.Protocol.Fingerprint.USB;
 using DoNetDrive.Protocol.Door.Door8800;
 using DoNetDrive.Protocol.Fingerprint.Data;
 using DoNetDrive.Protocol.Fingerprint.Data.Transaction;
@@ -33,10 +21,8 @@ using DoNetDrive.Protocol.Transaction;
 
 using OracleDB;
 
-using CustomGridView;
 
 using static DataMonitoring.UtilityLib;
-using Oracle.DataAccess.Client;
 
 
 namespace DataMonitoring
@@ -584,9 +570,8 @@ namespace DataMonitoring
             Fill_grid();
 
             dgvDev.Columns[0].ReadOnly = false;
-            // The checks above only decide whether to go on. The whole Dt_Device, checked or not,
-            // is passed here, while btnPunchDownload_Click passes only the checked rows.
-            DownloadAll_DeviceRecord(Dt_Device);
+            // Only the checked rows are passed, as btnPunchDownload_Click does.
+            DownloadAll_DeviceRecord(MyNewTable2);
 
             this.Cursor = Cursors.Default;
             dgvDev.Refresh();
@@ -667,7 +652,6 @@ namespace DataMonitoring
                     {
 
                         int intSerialNo = 0;
-                        int intSerialId = 0;
                         
 
                         DataMonitoring.Model.ConnectorModel connector = new DataMonitoring.Model.ConnectorModel() { RemoteIP = strIpAddress, RemotePort = intPortNum, SN = strDevSrGot, Password = "FFFFFFFF" };
@@ -683,16 +667,14 @@ namespace DataMonitoring
                         {
 
                             // Every row of Tbl_Punch is read for every online device, not only the
-                            // rows that came from that device. The index passed to the file read
-                            // is dev_sno, not tran_id. A dev_sno that is not a whole number throws
-                            // FormatException and ends the whole loop through the catch below.
+                            // rows that came from that device. The file read takes the record's
+                            // serial number, tran_id.
                             intSerialNo = Convert.ToInt32(Ds_GridRec.Tables["Tbl_Punch"].Rows[irec]["tran_id"].ToString());
-                            intSerialId = Convert.ToInt32(Ds_GridRec.Tables["Tbl_Punch"].Rows[irec]["dev_sno"].ToString());
 
                             DataRow drNewTblImage = Ds_GridRec.Tables["Tbl_Image"].NewRow();
 
                             drNewTblImage["tran_id"] = intSerialNo;
-                            DownManualPhotos(intSerialId, connector, drNewTblImage);
+                            DownManualPhotos(intSerialNo, connector, drNewTblImage);
 
                             // The row is added before its photo arrives, and DownManualPhotos
                             // fills Punch_Img later from its callback.
@@ -776,6 +758,7 @@ namespace DataMonitoring
 
                         INCommand cmd = new ReadTransactionDatabase(commandDetail, readTransactionDatabase_Parameter);
                         mAllocator.AddCommand(cmd);
+                        string strDevSno = strDevSrGot;
 
                         commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                         {
@@ -802,10 +785,8 @@ namespace DataMonitoring
                                     DataRow drNewTblPunch = Ds_GridRec.Tables["Tbl_Temp"].NewRow();
                                     PrintTransactionTemperature(tr, drNewTblPunch);
                                     drNewTblPunch["tran_id"] = Convert.ToInt32(tr.SerialNumber.ToString());
-                                    // strDevSrGot is a form field read when this callback runs. It
-                                    // holds whichever device the loop set most recently by then,
-                                    // not necessarily the one this command was queued for.
-                                    drNewTblPunch["dev_sno"] = strDevSrGot;
+                                    // The serial of the device this command was queued for.
+                                    drNewTblPunch["dev_sno"] = strDevSno;
                                     Ds_GridRec.Tables["Tbl_Temp"].Rows.Add(drNewTblPunch);
                                 }
 
