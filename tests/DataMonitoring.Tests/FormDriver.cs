@@ -59,18 +59,13 @@ namespace DataMonitoring.Tests
                     dialog.Close();
                     continue;
                 }
-                Control tree = All(dialog).FirstOrDefault(c => c.GetType().Name == "FolderBrowserTreeView");
-                if (tree != null)
+                FolderBrowserDialog browser = dialog.GetType().GetField("owner", Private)?.GetValue(dialog) as FolderBrowserDialog;
+                if (browser != null)
                 {
-                    tree.GetType().GetProperty("SelectedPath", Private | BindingFlags.Public).SetValue(tree, Folder);
-                    All(dialog).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                    browser.SelectedPath = Folder;
+                    dialog.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
                 }
             }
-        }
-
-        private static IEnumerable<Control> All(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
         public T Get<T>(string name)
@@ -83,9 +78,14 @@ namespace DataMonitoring.Tests
             return Get<DataSet>("Ds_GridRec").Tables[name];
         }
 
+        /// <summary>Opens the button's tab, as a user must, and presses it.</summary>
         public void Click(string button)
         {
-            Get<Button>(button).PerformClick();
+            Button b = Get<Button>(button);
+            TabPage page = b.Parent as TabPage;
+            if (page != null)
+                ((TabControl)page.Parent).SelectedTab = page;
+            b.PerformClick();
         }
 
         /// <summary>Ticks the devices of the sample whose Dev_Id is listed, and unticks the others.</summary>
