@@ -44,7 +44,10 @@ namespace DataMonitoring
             ButtonDisable();
             mAllocator = new ConnectorAllocator();
 
-            Dt_Device = oMvariable.GetdataSet("select 0 as chk, Dev_Id, Dev_Name, Dev_Code, Brand, Dev_Type, Product, BIndex, Dev_Location, Branch_id, Dev_Direction, Dev_ConType, Dev_Ip, Dev_PortNum, Dev_ComPort, Dev_BaudRate, Dev_WorkingStat, UniqueId, Dev_sno from Device_Master order by Dev_Id").Tables[0];
+            // The tick column is added here, as a bool that takes the 1 and 0 the code writes and
+            // that the grid's check boxes draw, whatever the database.
+            Dt_Device = oMvariable.GetdataSet("select Dev_Id, Dev_Name, Dev_Code, Brand, Dev_Type, Product, BIndex, Dev_Location, Branch_id, Dev_Direction, Dev_ConType, Dev_Ip, Dev_PortNum, Dev_ComPort, Dev_BaudRate, Dev_WorkingStat, UniqueId, Dev_sno from Device_Master order by Dev_Id").Tables[0];
+            Dt_Device.Columns.Add(new DataColumn("chk", typeof(bool)) { DefaultValue = false });
             dgvDev.DataSource = Dt_Device;
 
             // A punch download matches the cards it reads against this employee list.
@@ -195,13 +198,14 @@ namespace DataMonitoring
         }
 
         /// <summary>
-        /// Loads the employees to enroll, each with an unticked chk column, into the employee grid.
+        /// Loads the employees to enroll, each with an unticked chk column (as the device table has),
+        /// into the employee grid.
         /// </summary>
         private void FillEnrollEmployee()
         {
             Fill_EmployeePunch();
             Ds_EnrollEmp = Ds_Emp.Copy();
-            Ds_EnrollEmp.Tables[0].Columns.Add(new DataColumn("chk", typeof(int)) { DefaultValue = 0 });
+            Ds_EnrollEmp.Tables[0].Columns.Add(new DataColumn("chk", typeof(bool)) { DefaultValue = false });
             dgvEmp.DataSource = Ds_EnrollEmp.Tables[0];
         }
 

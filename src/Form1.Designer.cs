@@ -76,15 +76,11 @@ namespace DataMonitoring
             this.colDevChk.Name = "chk";
             this.colDevChk.DataPropertyName = "chk";
             this.colDevChk.HeaderText = "";
-            this.colDevChk.TrueValue = 1;
-            this.colDevChk.FalseValue = 0;
             this.colDevChk.Width = 30;
             // colEmpChk
             this.colEmpChk.Name = "chk";
             this.colEmpChk.DataPropertyName = "chk";
             this.colEmpChk.HeaderText = "";
-            this.colEmpChk.TrueValue = 1;
-            this.colEmpChk.FalseValue = 0;
             this.colEmpChk.Width = 30;
             // dgvDev
             this.dgvDev.Location = new System.Drawing.Point(12, 32);
@@ -118,92 +114,92 @@ namespace DataMonitoring
             this.dgvOther.ReadOnly = true;
             // btnPunchDownload
             this.btnPunchDownload.Location = new System.Drawing.Point(8, 8);
-            this.btnPunchDownload.Size = new System.Drawing.Size(112, 26);
+            this.btnPunchDownload.Size = new System.Drawing.Size(116, 26);
             this.btnPunchDownload.Text = "Punch Download";
             this.btnPunchDownload.Click += new System.EventHandler(this.btnPunchDownload_Click);
             // btnDownload
             this.btnDownload.Location = new System.Drawing.Point(128, 8);
-            this.btnDownload.Size = new System.Drawing.Size(112, 26);
+            this.btnDownload.Size = new System.Drawing.Size(116, 26);
             this.btnDownload.Text = "Download";
             this.btnDownload.Click += new System.EventHandler(this.btnDownload_Click_1);
             // btnNewDownload
             this.btnNewDownload.Location = new System.Drawing.Point(248, 8);
-            this.btnNewDownload.Size = new System.Drawing.Size(112, 26);
+            this.btnNewDownload.Size = new System.Drawing.Size(116, 26);
             this.btnNewDownload.Text = "New Download";
             this.btnNewDownload.Click += new System.EventHandler(this.btnNewDownload_Click);
             // btnPunchSave
             this.btnPunchSave.Location = new System.Drawing.Point(368, 8);
-            this.btnPunchSave.Size = new System.Drawing.Size(112, 26);
+            this.btnPunchSave.Size = new System.Drawing.Size(116, 26);
             this.btnPunchSave.Text = "Punch Save";
             this.btnPunchSave.Click += new System.EventHandler(this.btnPunchSave_Click);
             // btnSave
             this.btnSave.Location = new System.Drawing.Point(488, 8);
-            this.btnSave.Size = new System.Drawing.Size(112, 26);
+            this.btnSave.Size = new System.Drawing.Size(116, 26);
             this.btnSave.Text = "Save";
             this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
             // btnPhotoDown
             this.btnPhotoDown.Location = new System.Drawing.Point(608, 8);
-            this.btnPhotoDown.Size = new System.Drawing.Size(112, 26);
+            this.btnPhotoDown.Size = new System.Drawing.Size(116, 26);
             this.btnPhotoDown.Text = "Photo";
             this.btnPhotoDown.Click += new System.EventHandler(this.btnPhotoDown_Click);
             // btnTempDown
             this.btnTempDown.Location = new System.Drawing.Point(728, 8);
-            this.btnTempDown.Size = new System.Drawing.Size(112, 26);
+            this.btnTempDown.Size = new System.Drawing.Size(116, 26);
             this.btnTempDown.Text = "Temp";
             this.btnTempDown.Click += new System.EventHandler(this.btnTempDown_Click);
             // btnBrowse
             this.btnBrowse.Location = new System.Drawing.Point(488, 8);
-            this.btnBrowse.Size = new System.Drawing.Size(112, 26);
+            this.btnBrowse.Size = new System.Drawing.Size(116, 26);
             this.btnBrowse.Text = "Browse";
             this.btnBrowse.Click += new System.EventHandler(this.btnBrowse_Click);
             // btnFillEmp
             this.btnFillEmp.Location = new System.Drawing.Point(608, 8);
-            this.btnFillEmp.Size = new System.Drawing.Size(112, 26);
+            this.btnFillEmp.Size = new System.Drawing.Size(116, 26);
             this.btnFillEmp.Text = "Fill";
             this.btnFillEmp.Click += new System.EventHandler(this.btnFillEmp_Click);
             // btnEnrollUser
             this.btnEnrollUser.Location = new System.Drawing.Point(728, 8);
-            this.btnEnrollUser.Size = new System.Drawing.Size(112, 26);
+            this.btnEnrollUser.Size = new System.Drawing.Size(116, 26);
             this.btnEnrollUser.Text = "Enroll";
             this.btnEnrollUser.Click += new System.EventHandler(this.btnEnrollUser_Click);
             // btnDownloadAdmin
             this.btnDownloadAdmin.Location = new System.Drawing.Point(8, 8);
-            this.btnDownloadAdmin.Size = new System.Drawing.Size(112, 26);
+            this.btnDownloadAdmin.Size = new System.Drawing.Size(116, 26);
             this.btnDownloadAdmin.Text = "Download Admin";
             this.btnDownloadAdmin.Click += new System.EventHandler(this.btnDownloadAdmin_Click);
             // btnReadTime
             this.btnReadTime.Location = new System.Drawing.Point(8, 8);
-            this.btnReadTime.Size = new System.Drawing.Size(112, 26);
+            this.btnReadTime.Size = new System.Drawing.Size(116, 26);
             this.btnReadTime.Text = "Read Time";
             this.btnReadTime.Click += new System.EventHandler(this.btnReadTime_Click);
             // btnWriteTime
             this.btnWriteTime.Location = new System.Drawing.Point(128, 8);
-            this.btnWriteTime.Size = new System.Drawing.Size(112, 26);
+            this.btnWriteTime.Size = new System.Drawing.Size(116, 26);
             this.btnWriteTime.Text = "Write Time";
             this.btnWriteTime.Click += new System.EventHandler(this.btnWriteTime_Click);
             // btnReadTempParam
             this.btnReadTempParam.Location = new System.Drawing.Point(8, 40);
-            this.btnReadTempParam.Size = new System.Drawing.Size(112, 26);
+            this.btnReadTempParam.Size = new System.Drawing.Size(116, 26);
             this.btnReadTempParam.Text = "Read Temp Format";
             this.btnReadTempParam.Click += new System.EventHandler(this.btnReadTempParam_Click);
             // btnWriteTempParam
             this.btnWriteTempParam.Location = new System.Drawing.Point(128, 40);
-            this.btnWriteTempParam.Size = new System.Drawing.Size(112, 26);
+            this.btnWriteTempParam.Size = new System.Drawing.Size(116, 26);
             this.btnWriteTempParam.Text = "Write Temp Format";
             this.btnWriteTempParam.Click += new System.EventHandler(this.btnWriteTempParam_Click);
             // btnReadTempValue
             this.btnReadTempValue.Location = new System.Drawing.Point(8, 72);
-            this.btnReadTempValue.Size = new System.Drawing.Size(112, 26);
+            this.btnReadTempValue.Size = new System.Drawing.Size(116, 26);
             this.btnReadTempValue.Text = "Read Temp Value";
             this.btnReadTempValue.Click += new System.EventHandler(this.btnReadTempValue_Click);
             // btnWriteTempValue
             this.btnWriteTempValue.Location = new System.Drawing.Point(128, 72);
-            this.btnWriteTempValue.Size = new System.Drawing.Size(112, 26);
+            this.btnWriteTempValue.Size = new System.Drawing.Size(116, 26);
             this.btnWriteTempValue.Text = "Write Temp Value";
             this.btnWriteTempValue.Click += new System.EventHandler(this.btnWriteTempValue_Click);
             // btnUpdateServer
             this.btnUpdateServer.Location = new System.Drawing.Point(500, 104);
-            this.btnUpdateServer.Size = new System.Drawing.Size(112, 26);
+            this.btnUpdateServer.Size = new System.Drawing.Size(116, 26);
             this.btnUpdateServer.Text = "Update Server";
             this.btnUpdateServer.Click += new System.EventHandler(this.btnUpdateServer_Click);
             // chkAll

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -28,9 +29,9 @@ namespace DataMonitoring.Tests
                 CheckBox all = d.Get<CheckBox>("chkAll");
                 DataTable devices = d.Get<DataTable>("Dt_Device");
                 all.Checked = true;
-                Assert.That(devices.Rows.Cast<DataRow>().Select(r => r["chk"].ToString()), Is.All.EqualTo("1"));
+                Assert.That(devices.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["chk"])), Is.All.EqualTo(1));
                 all.Checked = false;
-                Assert.That(devices.Rows.Cast<DataRow>().Select(r => r["chk"].ToString()), Is.All.EqualTo("0"));
+                Assert.That(devices.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["chk"])), Is.All.EqualTo(0));
             }
         }
     }
