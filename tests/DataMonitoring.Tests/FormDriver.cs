@@ -117,7 +117,7 @@ namespace DataMonitoring.Tests
         /// <summary>Pumps long enough for the terminal stand-in to answer anything it was sent.</summary>
         public void Settle()
         {
-            Pump(() => false, 600);
+            Pump(() => false, 1000);
         }
 
         public static Terminal Device(string sn)
