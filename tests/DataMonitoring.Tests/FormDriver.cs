@@ -45,7 +45,7 @@ namespace DataMonitoring.Tests
             timer.Tick += AnswerDialogs;
             timer.Start();
             Form.Show();
-            Pump(() => false, 200);
+            Wait(200);
         }
 
         private void AnswerDialogs(object sender, EventArgs e)
@@ -97,27 +97,34 @@ namespace DataMonitoring.Tests
             Get<DataTable>("Dt_Device").AcceptChanges();
         }
 
-        /// <summary>Pumps events until the condition holds, or fails after the time given.</summary>
-        public void Pump(Func<bool> done, int milliseconds = 10000)
+        /// <summary>Pumps events until the condition holds, or fails after ten seconds.</summary>
+        public void Pump(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done())
             {
-                if (watch.ElapsedMilliseconds > milliseconds)
-                {
-                    if (milliseconds >= 1000)
-                        Assert.Fail("timed out; messages: " + string.Join(" | ", Messages));
-                    return;
-                }
+                if (watch.ElapsedMilliseconds > 10000)
+                    Assert.Fail("timed out; messages: " + string.Join(" | ", Messages));
+                Wait(10);
+            }
+        }
+
+        /// <summary>Pumps events for the time given.</summary>
+        public void Wait(int milliseconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            do
+            {
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+            while (watch.ElapsedMilliseconds < milliseconds);
         }
 
         /// <summary>Pumps long enough for the terminal stand-in to answer anything it was sent.</summary>
         public void Settle()
         {
-            Pump(() => false, 1000);
+            Wait(1000);
         }
 
         public static Terminal Device(string sn)
