@@ -121,7 +121,9 @@ namespace DataMonitoring.Tests
         {
             using (FormDriver d = new FormDriver())
             {
-                d.Click("btnTempDown");
+                // The first terminal answers only once every command is queued.
+                lock (FormDriver.Device(T1))
+                    d.Click("btnTempDown");
                 d.Pump(() => d.Messages.Count(m => m == "Success") == 2);
                 DataTable temp = d.Table("Tbl_Temp");
                 Assert.That(temp.Rows.Cast<DataRow>().Select(r => r["dev_sno"] + "/" + r["tran_id"] + "/" + r["Temperature"]), Is.EqualTo(new[] {

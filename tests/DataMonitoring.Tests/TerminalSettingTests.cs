@@ -78,8 +78,12 @@ namespace DataMonitoring.Tests
         {
             using (FormDriver d = new FormDriver())
             {
-                d.Tick(1, 2);
                 d.Get<ComboBox>("cboTempParam").SelectedItem = "Celsius";
+                d.Tick(1);
+                d.Click("btnWriteTempParam");
+                d.Settle();
+                Assert.That(FormDriver.Device(T2).TemperatureFormat, Is.EqualTo(0));
+                d.Tick(1, 2);
                 d.Click("btnWriteTempParam");
                 d.Settle();
                 d.Get<ComboBox>("cboTempParam").SelectedItem = "Fahrenheit";
