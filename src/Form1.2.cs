@@ -40,7 +40,9 @@ namespace DataMonitoring
             string sReturnDateTime = String.Empty;
             try
             {
-                sReturnDateTime = DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() + "-" + DateTime.Now.Day.ToString() + " " + DateTime.Now.Hour.ToString() + ":" + DateTime.Now.Minute.ToString() + ":" + DateTime.Now.Second.ToString();
+                // Every field comes from the one instant read here.
+                DateTime dtNow = DateTime.Now;
+                sReturnDateTime = dtNow.Year.ToString() + "-" + dtNow.Month.ToString() + "-" + dtNow.Day.ToString() + " " + dtNow.Hour.ToString() + ":" + dtNow.Minute.ToString() + ":" + dtNow.Second.ToString();
 
 
             }
@@ -217,7 +219,9 @@ namespace DataMonitoring
             Person person = new Person();
             string cardNumber = dtRow["CardNo"].ToString();
             person.CardData = cardNumber.ToUInt64();
-            if (person.CardData < 0)
+            // A blank or non-numeric card number, or one past uint.MaxValue, is no user code.
+            uint userCode;
+            if (!uint.TryParse(cardNumber, out userCode))
             {
                 MsgErr("Invalid card number！");
                 return null;
@@ -228,10 +232,7 @@ namespace DataMonitoring
             person.Password = pin.FillString(8, "F");
             // Every enrolled person gets this same fixed expiry.
             person.Expiry = new DateTime(2099, 12, 30, 23, 59, 59); ;
-            // uint.Parse throws on a blank value, a non-numeric value or a value above
-            // uint.MaxValue. The exception reaches the click handler, which has no catch of its
-            // own.
-            person.UserCode = uint.Parse(dtRow["CardNo"].ToString());
+            person.UserCode = userCode;
             person.PName = dtRow["Employee Name"].ToString();
             person.PCode = dtRow["CardNo"].ToString();
             person.Dept = dtRow["Department"].ToString();

@@ -363,9 +363,10 @@ namespace DataMonitoring {
         /// from the other so the aspect ratio is kept.
         /// </summary>
         public void Resize_Picture(string Org, string Des, int FinalWidth, int FinalHeight, int ImageQuality) {
+            Bitmap NewBitMap = null, bm = null;
+            Graphics cg = null;
             try {
-                Bitmap NewBitMap;
-                Bitmap bm = new Bitmap(Org);
+                bm = new Bitmap(Org);
                 int X, Y;
                 if (FinalHeight == 0 && FinalWidth != 0) {
                     X = FinalWidth;
@@ -383,7 +384,7 @@ namespace DataMonitoring {
                     Y = FinalHeight;
                 }
                 NewBitMap = new Bitmap(X, Y);
-                Graphics cg = Graphics.FromImage(NewBitMap);
+                cg = Graphics.FromImage(NewBitMap);
                 cg.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
                 cg.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
                 cg.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
@@ -408,6 +409,12 @@ namespace DataMonitoring {
             catch (Exception e1) {
                 MessageBox.Show(e1.Message.ToString());
             }
+            finally {
+                // Released on failure too, so the source file is not left locked.
+                if (cg != null) cg.Dispose();
+                if (NewBitMap != null) NewBitMap.Dispose();
+                if (bm != null) bm.Dispose();
+            }
         }
 
         /// <summary>
@@ -419,15 +426,14 @@ namespace DataMonitoring {
             int enrollNumber;
             string imageSrc, destinationFile;
             foreach (DataRow dr in dtSelectedRec.Rows) {
-                // Int32.Parse throws on a non-numeric CardNo, which stops the loop for the
-                // remaining rows. Leading zeros are dropped, so "00123" looks for 123.jpg and
+                // A CardNo that is not a whole number in int range gives no enroll number, so its
+                // face is skipped. Leading zeros are dropped, so "00123" looks for 123.jpg and
                 // writes 123N.jpg.
-                enrollNumber = Int32.Parse(dr["CardNo"].ToString());
+                if (!Int32.TryParse(dr["CardNo"].ToString(), out enrollNumber)) continue;
                 imageSrc = Path.Combine(sPath, enrollNumber + ".jpg");
                 destinationFile = Path.Combine(sPath, enrollNumber + "N.jpg");
                 if (File.Exists(destinationFile)) {
-                    // A Bitmap left undisposed, for instance when Resize_Picture threw on an
-                    // earlier run, keeps its file locked until finalized. Collecting and running
+                    // A Bitmap left undisposed keeps its file locked until finalized. Collecting and running
                     // finalizers first lets the delete below succeed instead of failing on a
                     // sharing lock.
                     System.GC.Collect();
@@ -436,9 +442,10 @@ namespace DataMonitoring {
                     fi1.Delete();
                 }
                 // The resized copy goes to a separate "N" file because Resize_Picture holds the
-                // source open while it saves. If resizing fails, the old copy is already deleted,
-                // so the read below throws.
+                // source open while it saves. If resizing fails, the old copy is already deleted
+                // and Resize_Picture has shown why, so this employee's face is skipped.
                 Resize_Picture(imageSrc, destinationFile, 480, 640, 96);
+                if (!File.Exists(destinationFile)) continue;
                 byte[] imageValue;
                 imageValue = File.ReadAllBytes(destinationFile);
                 INCommandDetail detail = GetCommandDetail(connector);

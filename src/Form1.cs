@@ -184,10 +184,10 @@ namespace DataMonitoring
                 else
                 {
                     // A card with no employee match is still recorded, with "NA" names and zero
-                    // Emp_id, comp_id and shift_id. Card_Number takes the number read from the
-                    // device.
+                    // Emp_id, comp_id and shift_id. Card_No and Card_Number take the number read
+                    // from the device.
                     drNewEmpPunch["Employee_Code"] = "NA";
-                    drNewEmpPunch["Card_No"] = strCardNo;
+                    drNewEmpPunch["Card_No"] = Convert.ToString(intCardNo);
                     drNewEmpPunch["Employee_Name"] = "NA";
                     drNewEmpPunch["Branch"] = "NA";
                     drNewEmpPunch["Department"] = "NA";
@@ -778,17 +778,22 @@ namespace DataMonitoring
                                     }
                                 );
 
-                                foreach (AbstractTransaction tr in commandResult.TransactionList)
+                                // Tbl_Temp may be bound to dgvPunch, so it is filled on the
+                                // form's thread.
+                                Invoke(new Action(() =>
                                 {
-                                    // Every record gets a row, but only body-temperature records
-                                    // get a Temperature value.
-                                    DataRow drNewTblPunch = Ds_GridRec.Tables["Tbl_Temp"].NewRow();
-                                    PrintTransactionTemperature(tr, drNewTblPunch);
-                                    drNewTblPunch["tran_id"] = Convert.ToInt32(tr.SerialNumber.ToString());
-                                    // The serial of the device this command was queued for.
-                                    drNewTblPunch["dev_sno"] = strDevSno;
-                                    Ds_GridRec.Tables["Tbl_Temp"].Rows.Add(drNewTblPunch);
-                                }
+                                    foreach (AbstractTransaction tr in commandResult.TransactionList)
+                                    {
+                                        // Every record gets a row, but only body-temperature records
+                                        // get a Temperature value.
+                                        DataRow drNewTblPunch = Ds_GridRec.Tables["Tbl_Temp"].NewRow();
+                                        PrintTransactionTemperature(tr, drNewTblPunch);
+                                        drNewTblPunch["tran_id"] = Convert.ToInt32(tr.SerialNumber.ToString());
+                                        // The serial of the device this command was queued for.
+                                        drNewTblPunch["dev_sno"] = strDevSno;
+                                        Ds_GridRec.Tables["Tbl_Temp"].Rows.Add(drNewTblPunch);
+                                    }
+                                }));
 
 
                             }

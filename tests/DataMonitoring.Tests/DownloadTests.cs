@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 using static DataMonitoring.UtilityLib;
@@ -121,6 +122,9 @@ namespace DataMonitoring.Tests
         {
             using (FormDriver d = new FormDriver())
             {
+                // Rows reach the table on the form's thread only.
+                var threads = new System.Collections.Generic.List<int>();
+                d.Table("Tbl_Temp").RowChanged += (s, e) => threads.Add(Thread.CurrentThread.ManagedThreadId);
                 // The first terminal answers only once every command is queued.
                 lock (FormDriver.Device(T1))
                     d.Click("btnTempDown");
@@ -129,6 +133,7 @@ namespace DataMonitoring.Tests
                 Assert.That(temp.Rows.Cast<DataRow>().Select(r => r["dev_sno"] + "/" + r["tran_id"] + "/" + r["Temperature"]), Is.EqualTo(new[] {
                     T1 + "/1/36.5", T1 + "/2/36.8", T1 + "/3/37.1", T1 + "/4/36.4", T2 + "/1/36.2", T2 + "/2/36.6", T2 + "/3/36.9" }));
                 Assert.That(d.Get<DataGridView>("dgvPunch").DataSource, Is.SameAs(temp));
+                Assert.That(threads, Has.Count.EqualTo(7).And.All.EqualTo(Thread.CurrentThread.ManagedThreadId));
             }
         }
 

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DoNetDrive.Core;
 using NUnit.Framework;
+using static DataMonitoring.UtilityLib;
 
 namespace DataMonitoring.Tests
 {
@@ -21,7 +22,7 @@ namespace DataMonitoring.Tests
         {
             folder = Path.Combine(Path.GetTempPath(), "DataMonitoringPhotos");
             Directory.CreateDirectory(folder);
-            foreach (string card in new[] { "1001", "1002", "0" })
+            foreach (string card in new[] { "1001", "1002", "1004", "0" })
             {
                 using (Bitmap photo = new Bitmap(120, 90))
                     photo.Save(Path.Combine(folder, card + ".jpg"), ImageFormat.Jpeg);
@@ -85,6 +86,31 @@ namespace DataMonitoring.Tests
             }
             Assert.That(File.ReadAllText(failures), Is.EqualTo("00000000000000000000(0x000000000000000000)"));
             Assert.That(FormDriver.Device(T2).Persons.ContainsKey(0), Is.False);
+        }
+
+        [Test]
+        public void AnEmployeeWithNoPhotoOrAnInvalidCardIsSkippedAndTheOthersAreEnrolled()
+        {
+            oMvariable.ExecuteSQL("insert into employees (employee_id, employee_code, card_no, employee_fname, branch_id, department_id, designation_id, category_id, comp_id, dev_admin, shift_id) values (9, '40', '9876543210', 'Long', 2, 1, 3, 2, 1, 0, 2)");
+            try
+            {
+                using (FormDriver d = Fill())
+                {
+                    // 1003 has no photo; 9876543210 is past the range of a terminal's user code.
+                    TickEmployees(d, "1003", "1004", "9876543210");
+                    d.Tick(2);
+                    d.Click("btnEnrollUser");
+                    d.Pump(() => FormDriver.Device(T2).Files.ContainsKey(Tuple.Create(1004, 1)));
+                    d.Settle();
+                    Assert.That(d.Messages, Has.Count.EqualTo(3));
+                    Assert.That(new[] { d.Messages[0], d.Messages[2] }, Is.EqualTo(new[] { "Invalid card number！", "Operation Successfully" }));
+                }
+                Assert.That(new uint[] { 1003, 1004 }, Is.SubsetOf(FormDriver.Device(T2).Persons.Keys));
+            }
+            finally
+            {
+                oMvariable.ExecuteSQL("delete from employees where employee_id = 9");
+            }
         }
 
         [Test]

@@ -45,8 +45,10 @@ namespace DataMonitoring.Tests
                 d.Tick(1, 2, 3);
                 d.Click("btnReadTime");
                 string[] rows = Other(d, 2);
-                Assert.That(rows[0], Does.StartWith("Gate In/" + T1 + "/" + DateTime.Now.ToString("yyyy-MM-dd HH:mm")));
-                Assert.That(rows[1], Does.StartWith("Gate Out/" + T2 + "/" + DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm")));
+                Assert.That(rows[0], Does.StartWith("Gate In/" + T1 + "/"));
+                Assert.That(rows[1], Does.StartWith("Gate Out/" + T2 + "/"));
+                Assert.That(DateTime.Parse(rows[0].Split('/')[2]), Is.EqualTo(DateTime.Now).Within(TimeSpan.FromSeconds(5)));
+                Assert.That(DateTime.Parse(rows[1].Split('/')[2]), Is.EqualTo(DateTime.Now.AddDays(-1)).Within(TimeSpan.FromSeconds(5)));
             }
         }
 
