@@ -60,7 +60,7 @@ namespace OracleDB
         /// rows were inserted. Oracle names its parameters with ':', the others with '@'. An empty
         /// strConnection uses the configured connection string.
         /// </summary>
-        public int BlukInsert(ref DataTable dt, string strTableName, string strDbType, string strConnection)
+        public int BulkInsert(ref DataTable dt, string strTableName, string strDbType, string strConnection)
         {
             string strMarker = strDbType.ToUpper() == "ORACLE" ? ":p" : "@p";
             DataColumn[] columns = dt.Columns.Cast<DataColumn>().ToArray();

@@ -23,7 +23,7 @@ namespace DataMonitoring {
         /// <summary>
         /// Records the card numbers a person upload reported as failed, next to the executable.
         /// </summary>
-        private void WritePersonCallBlack(CommandEventArgs cmde, WritePerson_Result result, DataTable dtSelectedRec, ConnectorModel connector) {
+        private void WritePersonCallback(CommandEventArgs cmde, WritePerson_Result result, DataTable dtSelectedRec, ConnectorModel connector) {
             if ((result != null) && (result.FailTotal > 0)) {
                 StringBuilder sb = new StringBuilder();
                 foreach (uint card in result.PersonList) {
@@ -313,7 +313,7 @@ namespace DataMonitoring {
             // Each ticked online device is pointed at the IP and port typed on this form.
             foreach (DataRow dr in dtSelectedRecords.Rows) {
                 if (dr["Dev_WorkingStat"].ToString().ToUpper() == "ONLINE") {
-                    UpdateSeverInfo(new TCPDetail(), dr["Dev_Ip"].ToString(), Convert.ToInt32(dr["Dev_PortNum"].ToString()), dr["Dev_sno"].ToString(), "FFFFFFFF");
+                    UpdateServerInfo(new TCPDetail(), dr["Dev_Ip"].ToString(), Convert.ToInt32(dr["Dev_PortNum"].ToString()), dr["Dev_sno"].ToString(), "FFFFFFFF");
                 }
             }
         }
@@ -466,7 +466,7 @@ namespace DataMonitoring {
         /// Builds a connector for one device and queues a TCP setting write that points it at the
         /// server IP and port entered on this form. The caller's tcpDetail is changed in place.
         /// </summary>
-        private void UpdateSeverInfo(TCPDetail tcpDetail, string IpAddress, int Port, string DevSno, string Pass) {
+        private void UpdateServerInfo(TCPDetail tcpDetail, string IpAddress, int Port, string DevSno, string Pass) {
             ConnectorModel connector = new ConnectorModel();
             connector.RemoteIP = IpAddress;
             connector.RemotePort = Port;

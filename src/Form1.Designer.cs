@@ -121,7 +121,7 @@ namespace DataMonitoring
             this.btnDownload.Location = new System.Drawing.Point(128, 8);
             this.btnDownload.Size = new System.Drawing.Size(116, 26);
             this.btnDownload.Text = "Download";
-            this.btnDownload.Click += new System.EventHandler(this.btnDownload_Click_1);
+            this.btnDownload.Click += new System.EventHandler(this.btnDownload_Click);
             // btnNewDownload
             this.btnNewDownload.Location = new System.Drawing.Point(248, 8);
             this.btnNewDownload.Size = new System.Drawing.Size(116, 26);

@@ -185,7 +185,7 @@ namespace DataMonitoring
         /// </summary>
         private Person AddPersonDetailToList(DataRow dtRow)
         {
-            Person person = ContorlToPerson(dtRow);
+            Person person = RowToPerson(dtRow);
             if (person == null)
                 return null;
             // UserCode and CardData both come from CardNo, so the entry found by CardData is the
@@ -214,7 +214,7 @@ namespace DataMonitoring
         /// <summary>
         /// Builds a device person from an employee row. CardNo feeds CardData, UserCode and PCode.
         /// </summary>
-        private Person ContorlToPerson(DataRow dtRow)
+        private Person RowToPerson(DataRow dtRow)
         {
             Person person = new Person();
             string cardNumber = dtRow["CardNo"].ToString();
@@ -336,7 +336,7 @@ namespace DataMonitoring
                         commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                         {
                             WritePerson_Result result = cmd.getResult() as WritePerson_Result;
-                            WritePersonCallBlack(cmde, result, dtSelectedRec, cModel);
+                            WritePersonCallback(cmde, result, dtSelectedRec, cModel);
 
                         };//for  writeperson
 
@@ -394,11 +394,11 @@ namespace DataMonitoring
                             return;
                         }
                         INCommandDetail commandDetail = GetCommandDetail(cModel);
-                        ReadPersonDataBase getPerson24 = new ReadPersonDataBase(commandDetail);
+                        ReadPersonDataBase readPersonDataBase = new ReadPersonDataBase(commandDetail);
                         // A longer timeout than enrolment, because the reply carries the whole
                         // person database.
                         commandDetail.Timeout = 15000;
-                        mAllocator.AddCommand(getPerson24);
+                        mAllocator.AddCommand(readPersonDataBase);
                         commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                         {
                             var result = cmde.Command.getResult() as ReadPersonDataBase_Result;
@@ -417,7 +417,7 @@ namespace DataMonitoring
                                         // gets a row for every person returned. Duplicates across
                                         // devices therefore show only in the admin grid.
                                         AddPersonToList(person);
-                                        DebugPersonDetail(person, drAdmin);
+                                        FillAdminRow(person, drAdmin);
                                         Dt_Admin.Rows.Add(drAdmin);
                                         // This call is already on the UI thread, so the inner
                                         // Invoke runs at once for each person and the count
@@ -763,7 +763,7 @@ namespace DataMonitoring
         /// Fills an admin row from a device person. It matches the person's UserCode against the
         /// employee CardNo column.
         /// </summary>
-        private void DebugPersonDetail(Person person, DataRow drAdmin)
+        private void FillAdminRow(Person person, DataRow drAdmin)
         {
 
             Person_UI personUI = new Person_UI(person);

@@ -506,9 +506,9 @@ namespace DataMonitoring
                     // The where 1=2 clause copies the column layout of Tran_DeviceAttRec with no
                     // rows. Each save therefore starts from an empty staging table of that shape,
                     // after any earlier one is dropped. The stored procedure runs only when
-                    // BlukInsert returns a count above zero.
+                    // BulkInsert returns a count above zero.
                     oMvariable.ExecuteSQL("if exists (select * from sysobjects where name='" + strTemporaryTableName + "') begin drop table " + strTemporaryTableName + " end select * into " + strTemporaryTableName + " from Tran_DeviceAttRec where 1=2");
-                    if (oMvariable.BlukInsert(ref NewTableGrid, strTemporaryTableName, "SQL", "") > 0)
+                    if (oMvariable.BulkInsert(ref NewTableGrid, strTemporaryTableName, "SQL", "") > 0)
                     {
                         oMvariable.ExecuteSQL("Exec InsertAttendanceWithTemperature");
                         MessageBox.Show("All Records Is Saved Successfully");
@@ -531,7 +531,7 @@ namespace DataMonitoring
 
         }
 
-        private void btnDownload_Click_1(object sender, EventArgs e)
+        private void btnDownload_Click(object sender, EventArgs e)
         {
             if (((dgvDev.RowCount <= 0)))
             {
@@ -599,7 +599,7 @@ namespace DataMonitoring
                     // These are the same staging, bulk insert and procedure steps as
                     // btnPunchSave_Click.
                     oMvariable.ExecuteSQL("if exists (select * from sysobjects where name='" + strTemporaryTableName + "') begin drop table " + strTemporaryTableName + " end select * into " + strTemporaryTableName + " from Tran_DeviceAttRec where 1=2");
-                    if(oMvariable.BlukInsert(ref NewTableGrid, strTemporaryTableName, "SQL", "") > 0)
+                    if(oMvariable.BulkInsert(ref NewTableGrid, strTemporaryTableName, "SQL", "") > 0)
                     {
                         oMvariable.ExecuteSQL("Exec InsertAttendanceWithTemperature");
                         MessageBox.Show("All Records Is Saved Successfully");

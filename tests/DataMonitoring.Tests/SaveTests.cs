@@ -53,17 +53,17 @@ namespace DataMonitoring.Tests
         }
 
         [Test]
-        public void BlukInsertStoresEveryRowWithItsValuesAndNulls()
+        public void BulkInsertStoresEveryRowWithItsValuesAndNulls()
         {
             DataTable table = new DataTable();
             table.Columns.Add("Card_Number", typeof(string));
             table.Columns.Add("Temperature", typeof(double));
             table.Rows.Add("it's", 36.6);
             table.Rows.Add(null, null);
-            Assert.That(oMvariable.BlukInsert(ref table, "Tran_DeviceAttRec", "SQL", ""), Is.EqualTo(2));
+            Assert.That(oMvariable.BulkInsert(ref table, "Tran_DeviceAttRec", "SQL", ""), Is.EqualTo(2));
             DataTable stored = FormDriver.Query("select Card_Number, Temperature from Tran_DeviceAttRec order by Card_Number");
             Assert.That(stored.Rows.Cast<DataRow>().Select(r => r[0] + "/" + r[1]), Is.EqualTo(new[] { "/", "it's/36.6" }));
-            Assert.That(() => oMvariable.BlukInsert(ref table, "No_Such_Table", "SQL", ""), Throws.Exception);
+            Assert.That(() => oMvariable.BulkInsert(ref table, "No_Such_Table", "SQL", ""), Throws.Exception);
         }
 
         [Test]
