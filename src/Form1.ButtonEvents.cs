@@ -69,7 +69,6 @@ namespace DataMonitoring {
         #region Button Events
 
         private void btnDownloadAdmin_Click(object sender, EventArgs e) {
-            DataTable dtSelectedRec = new DataTable();
             if (dgvDev.RowCount <= 0) {
                 MessageBox.Show("No device found for download punch", "Please check device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -85,7 +84,6 @@ namespace DataMonitoring {
                 // value the tick boxes store.
                 dt.DefaultView.RowFilter = "chk = 1";
                 dtSelectedRecords = dt.DefaultView.ToTable();
-                dtSelectedRecords.Copy();
             }
             else {
                 return;
@@ -109,7 +107,6 @@ namespace DataMonitoring {
         }
 
         private void btnReadTempParam_Click(object sender, EventArgs e) {
-            DataTable dtSelectedRec = new DataTable();
             if (dgvDev.RowCount <= 0) {
                 MessageBox.Show("No device found for download punch", "Please check device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -120,7 +117,6 @@ namespace DataMonitoring {
             if (dt.Rows.Count > 0) {
                 dt.DefaultView.RowFilter = "chk = 1";
                 dtSelectedRecords = dt.DefaultView.ToTable();
-                dtSelectedRecords.Copy();
             }
             else {
                 return;
@@ -142,7 +138,6 @@ namespace DataMonitoring {
         }
 
         private void btnReadTime_Click(object sender, EventArgs e) {
-            DataTable dtSelectedRec = new DataTable();
             if (dgvDev.RowCount <= 0) {
                 MessageBox.Show("No device found for download punch", "Please check device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -153,7 +148,6 @@ namespace DataMonitoring {
             if (dt.Rows.Count > 0) {
                 dt.DefaultView.RowFilter = "chk = 1";
                 dtSelectedRecords = dt.DefaultView.ToTable();
-                dtSelectedRecords.Copy();
             }
             else {
                 return;
@@ -171,7 +165,6 @@ namespace DataMonitoring {
         }
 
         private void btnWriteTime_Click(object sender, EventArgs e) {
-            DataTable dtSelectedRec = new DataTable();
             if (dgvDev.RowCount <= 0) {
                 MessageBox.Show("No device found for download punch", "Please check device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -182,7 +175,6 @@ namespace DataMonitoring {
             if (dt.Rows.Count > 0) {
                 dt.DefaultView.RowFilter = "chk = 1";
                 dtSelectedRecords = dt.DefaultView.ToTable();
-                dtSelectedRecords.Copy();
             }
             else {
                 return;
@@ -204,7 +196,6 @@ namespace DataMonitoring {
         }
 
         private void btnWriteTempParam_Click(object sender, EventArgs e) {
-            DataTable dtSelectedRec = new DataTable();
             if (dgvDev.RowCount <= 0) {
                 MessageBox.Show("No device found for download punch", "Please check device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -215,7 +206,6 @@ namespace DataMonitoring {
             if (dt.Rows.Count > 0) {
                 dt.DefaultView.RowFilter = "chk = 1";
                 dtSelectedRecords = dt.DefaultView.ToTable();
-                dtSelectedRecords.Copy();
             }
             else {
                 return;
@@ -237,7 +227,6 @@ namespace DataMonitoring {
         }
 
         private void btnReadTempValue_Click(object sender, EventArgs e) {
-            DataTable dtSelectedRec = new DataTable();
             if (dgvDev.RowCount <= 0) {
                 MessageBox.Show("No device found for download punch", "Please check device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -248,7 +237,6 @@ namespace DataMonitoring {
             if (dt.Rows.Count > 0) {
                 dt.DefaultView.RowFilter = "chk = 1";
                 dtSelectedRecords = dt.DefaultView.ToTable();
-                dtSelectedRecords.Copy();
             }
             else {
                 return;
@@ -266,7 +254,6 @@ namespace DataMonitoring {
         }
 
         private void btnWriteTempValue_Click(object sender, EventArgs e) {
-            DataTable dtSelectedRec = new DataTable();
             if (dgvDev.RowCount <= 0) {
                 MessageBox.Show("No device found for download punch", "Please check device....!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -277,7 +264,6 @@ namespace DataMonitoring {
             if (dt.Rows.Count > 0) {
                 dt.DefaultView.RowFilter = "chk = 1";
                 dtSelectedRecords = dt.DefaultView.ToTable();
-                dtSelectedRecords.Copy();
             }
             else {
                 return;
@@ -454,7 +440,7 @@ namespace DataMonitoring {
                 WriteFeatureCode_Parameter write_feature = new WriteFeatureCode_Parameter(enrollNumber, 1, 1, imageValue);
                 WriteFeatureCode cmd_WriteFeatureCode = new WriteFeatureCode(detail, write_feature);
                 mAllocator.AddCommand(cmd_WriteFeatureCode);
-                ((INCommandEvent)detail).CommandCompleteEvent += (sdr, cmde) => {
+                detail.CommandCompleteEvent += (sdr, cmde) => {
                     WriteFeatureCode_Result result = cmde.Command.getResult() as WriteFeatureCode_Result;
                     if (result.Success) {
                     }

@@ -231,7 +231,7 @@ namespace DataMonitoring
             string pin = "";
             person.Password = pin.FillString(8, "F");
             // Every enrolled person gets this same fixed expiry.
-            person.Expiry = new DateTime(2099, 12, 30, 23, 59, 59); ;
+            person.Expiry = new DateTime(2099, 12, 30, 23, 59, 59);
             person.UserCode = userCode;
             person.PName = dtRow["Employee Name"].ToString();
             person.PCode = dtRow["CardNo"].ToString();
@@ -242,7 +242,6 @@ namespace DataMonitoring
             person.Identity = 0;
             person.OpenTimes = 65535;
             string Timetable = "00000000000000000000000000000000";
-            Timetable.FillString(32, "0");
             // The timetable is all '0', so each of the 32 holiday flags is set to false.
             char[] timeTableCs = Timetable.ToCharArray();
 
@@ -314,7 +313,7 @@ namespace DataMonitoring
                         {
                             // Only cards below 0xFFFFFFFF are sent. A card at or above that value
                             // stays in PersonList but is never sent to a device.
-                            if (listItem.Person.CardData < 0xFFFFFFFFL)
+                            if (listItem.Person.CardData < uint.MaxValue)
                             {
                                 listCards.Add(listItem.Person);
                             }
@@ -630,8 +629,8 @@ namespace DataMonitoring
                             else
                                 intVal = 2;
                             WriteFaceBodyTemperaturePar_Parameter par = new WriteFaceBodyTemperaturePar_Parameter(intVal);
-                            WriteFaceBodyTemperaturePar writeTime = new WriteFaceBodyTemperaturePar(commandDetail, par);
-                            mAllocator.AddCommand(writeTime);
+                            WriteFaceBodyTemperaturePar writeFaceBodyTemperaturePar = new WriteFaceBodyTemperaturePar(commandDetail, par);
+                            mAllocator.AddCommand(writeFaceBodyTemperaturePar);
 
                             DataRow drOth = Dt_Other.NewRow();
                             drOth["DeviceName"] = strDevName;
@@ -778,7 +777,7 @@ namespace DataMonitoring
             sCardNumber = personUI.UserCode.ToString();
             // The filter stays on Ds_Emp's default view after this method returns, so anything
             // reading that view sees only the last matched card.
-            Ds_Emp.Tables[0].DefaultView.RowFilter = "CardNo='" + sCardNumber.ToString() + "'";
+            Ds_Emp.Tables[0].DefaultView.RowFilter = "CardNo='" + sCardNumber + "'";
             // Each ToTable call builds a new table from the filtered view. The values taken below
             // all come from the first matching employee.
             if (Ds_Emp.Tables[0].DefaultView.ToTable().Rows.Count > 0)

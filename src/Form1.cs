@@ -55,15 +55,11 @@ namespace DataMonitoring
 
                 string strPunchDtTime = string.Empty;
 
-                string strDevSerialNo = null;
-
-                int intSerialNo = 0;
-
                 int intCardNo = 0;
 
-                string luriset = null;
-                string phototo = null;
-                int shft = 0;
+                string strDevSno = null;
+                string strAttStatus = null;
+                int intShiftId = 0;
 
                 string strValidType = null;
                 string strAntipass = null;
@@ -72,8 +68,8 @@ namespace DataMonitoring
                 int intTranId;
                 // Dev_Verify is "Face" for every record, whatever the transaction type.
                 strValidType = "Face";
-                luriset = strDevSrGot;
-                phototo = "None";
+                strDevSno = strDevSrGot;
+                strAttStatus = "None";
                 strAntipass = "None";
                 intTranId = tr.SerialNumber;
                 // The timestamp is formatted to whole seconds and parsed back for each date
@@ -88,7 +84,6 @@ namespace DataMonitoring
 
                     intCardNo = Convert.ToInt32(cardTransaction.UserCode);
 
-                    strDevSerialNo = cardTransaction.Photo;
                 }
                 else if (tr.TransactionType == TransactionType.FP_NORMAL_STATUS)
                 {
@@ -96,16 +91,12 @@ namespace DataMonitoring
 
                     intCardNo = Convert.ToInt32(cardTransaction.UserCode);
 
-                    strDevSerialNo = cardTransaction.Photo;
                 }
 
                 // This sets the filter on the shared default view of Ds_Emp, and it stays in place
                 // after this method returns. CardNo is matched as text. A transaction that is
                 // neither CARD nor FP_NORMAL_STATUS searches for card 0.
                 Ds_Emp.Tables[0].DefaultView.RowFilter = "CardNo='" + intCardNo.ToString() + "'";
-
-                int numrow;
-                numrow = 0;
 
                 // Only the first matching row is used when several employees share one card
                 // number.
@@ -120,7 +111,7 @@ namespace DataMonitoring
                     strDesg = Ds_Emp.Tables[0].DefaultView.ToTable().Rows[0]["Designation"].ToString();
                     intCompId = Convert.ToInt32(Ds_Emp.Tables[0].DefaultView.ToTable().Rows[0]["comp_id"].ToString());
                     intStartDay = Convert.ToInt32(Ds_Emp.Tables[0].DefaultView.ToTable().Rows[0]["start_day"].ToString());
-                    shft = Convert.ToInt32(Ds_Emp.Tables[0].DefaultView.ToTable().Rows[0]["shift_id"].ToString());
+                    intShiftId = Convert.ToInt32(Ds_Emp.Tables[0].DefaultView.ToTable().Rows[0]["shift_id"].ToString());
 
                     // Pay period starts on start_day of the punch's month, or of the previous
                     // month when the punch falls earlier in the month. With start_day 21, a punch
@@ -173,10 +164,10 @@ namespace DataMonitoring
                     drNewTblPunch["Punch_Img"] = Encoding.ASCII.GetBytes("0x");
                     drNewTblPunch["remarks"] = "";
                     drNewTblPunch["tran_id"] = intTranId;
-                    drNewTblPunch["shift_id"] = shft;
-                    drNewTblPunch["dev_sno"] = luriset;
+                    drNewTblPunch["shift_id"] = intShiftId;
+                    drNewTblPunch["dev_sno"] = strDevSno;
 
-                    drNewTblPunch["att_status"] = phototo;
+                    drNewTblPunch["att_status"] = strAttStatus;
                     drNewTblPunch["antipass"] = strAntipass;
                     drNewTblPunch["Sno_id"] = 0;  //UserSerial #
 
@@ -212,10 +203,10 @@ namespace DataMonitoring
                     drNewTblPunch["remarks"] = "";
                     drNewTblPunch["tran_id"] = intTranId;
                     drNewTblPunch["shift_id"] = 0;
-                    drNewTblPunch["dev_sno"] = luriset;
+                    drNewTblPunch["dev_sno"] = strDevSno;
 
 
-                    drNewTblPunch["att_status"] = phototo;
+                    drNewTblPunch["att_status"] = strAttStatus;
                     drNewTblPunch["antipass"] = strAntipass;
                     drNewTblPunch["Sno_id"] = 0;  //UserSerial #
 
@@ -242,9 +233,9 @@ namespace DataMonitoring
                     BodyTemperatureTransaction bodyTemperatureTransaction = tr as BodyTemperatureTransaction;
 
                     // BodyTemperature is divided by 10, so a raw 365 is stored as 36.5.
-                    double strTemperature = bodyTemperatureTransaction.BodyTemperature / 10.0;
+                    double dTemperature = bodyTemperatureTransaction.BodyTemperature / 10.0;
 
-                    drNewTblPunch["Temperature"] = strTemperature;
+                    drNewTblPunch["Temperature"] = dTemperature;
                 }
 
             }
@@ -275,13 +266,11 @@ namespace DataMonitoring
             {
                 ReadFeatureCode_Result commandResult = (cmd.getResult()) as ReadFeatureCode_Result;
 
-                var strUserCode = commandResult.FileHandle;
-
                 if (commandResult.Result && commandResult.Datas != null)
                 {
                     // Image.FromStream needs its stream open for as long as the image is used, so
                     // the MemoryStream is left undisposed.
-                    UserPic = (Image)Image.FromStream(new MemoryStream(commandResult.Datas));
+                    UserPic = Image.FromStream(new MemoryStream(commandResult.Datas));
                     // Invoke writes the row on the form's thread, where grids bound to the table
                     // read it.
                     Invoke(new Action(() =>
@@ -307,10 +296,10 @@ namespace DataMonitoring
 
             commandDetail.Timeout = 2000;
 
-            ReadTransactionDatabaseByIndex_Parameter readFile_Parameter = 
+            ReadTransactionDatabaseByIndex_Parameter readTransactionDatabaseByIndex_Parameter =
                 new ReadTransactionDatabaseByIndex_Parameter((int)TransactionDatabaseType.BODY_TEMPERATURE, SerialNumber, 1);
 
-            INCommand cmd = new ReadTransactionDatabaseByIndex(commandDetail, readFile_Parameter);
+            INCommand cmd = new ReadTransactionDatabaseByIndex(commandDetail, readTransactionDatabaseByIndex_Parameter);
             mAllocator.AddCommand(cmd);
 
             commandDetail.CommandCompleteEvent += (sdr, cmde) =>
@@ -360,8 +349,6 @@ namespace DataMonitoring
             }
             catch (Exception ex)
             {
-                bool blnDebug = File.Exists(oMvariable.G_AplPath + "debug.txt");
-
                 // The ErrorLog folder is created on the first failure, and both branches append to
                 // the same file.
                 if (Directory.Exists(oMvariable.G_AplPath + "\\ErrorLog"))
@@ -585,7 +572,6 @@ namespace DataMonitoring
         private void btnSave_Click(object sender, EventArgs e)
         {
             string strTemporaryTableName;
-            string tmpTable = "TempEmpTemperature";
 
             DataTable NewTableGrid = new DataTable();
             NewTableGrid = Ds_GridRec.Tables["Tbl_Punch"].Copy();
@@ -744,13 +730,13 @@ namespace DataMonitoring
                         {
                             MessageBox.Show("No device connection"); return;
                         }
-                        //Attendance
+                        //Body temperature
 
                         INCommandDetail commandDetail = GetCommandDetail(connector);
 
                         commandDetail.Timeout = 1000;
                         commandDetail.RestartCount = 20;
-                        intindx = 3; //Attendance index
+                        intindx = 3; //Body temperature index
 
                         ReadTransactionDatabase_Parameter readTransactionDatabase_Parameter = new ReadTransactionDatabase_Parameter((int)Get_TransactionDatabaseType(intindx), intMaxIndex);
                         if (intPacketSize != 0)
@@ -788,7 +774,7 @@ namespace DataMonitoring
                                         // get a Temperature value.
                                         DataRow drNewTblPunch = Ds_GridRec.Tables["Tbl_Temp"].NewRow();
                                         PrintTransactionTemperature(tr, drNewTblPunch);
-                                        drNewTblPunch["tran_id"] = Convert.ToInt32(tr.SerialNumber.ToString());
+                                        drNewTblPunch["tran_id"] = tr.SerialNumber;
                                         // The serial of the device this command was queued for.
                                         drNewTblPunch["dev_sno"] = strDevSno;
                                         Ds_GridRec.Tables["Tbl_Temp"].Rows.Add(drNewTblPunch);
@@ -847,17 +833,12 @@ namespace DataMonitoring
                 txtFolderPath.Clear();
 
                 FolderBrowserDialog fbd = new FolderBrowserDialog();
+                fbd.ShowNewFolderButton = true;
+
+                if ((fbd.ShowDialog() == DialogResult.OK))
                 {
-                    var withBlock = fbd;
-                    withBlock.ShowNewFolderButton = true;
-
-                    if ((fbd.ShowDialog() == DialogResult.OK))
-                    {
-                        txtFolderPath.Text = fbd.SelectedPath;
-                        sPath = fbd.SelectedPath;
-
-                        var root = fbd.RootFolder;
-                    }
+                    txtFolderPath.Text = fbd.SelectedPath;
+                    sPath = fbd.SelectedPath;
                 }
 
                 // The test uses the sPath field, not the text box. A cancelled dialog leaves the
