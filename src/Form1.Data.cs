@@ -31,7 +31,7 @@ namespace DataMonitoring
 
         // The device being worked on, set from a row of the device table.
         private string strBrand, strDevCategory, strProduct, strDevName, strDevCode, strDevLocation, strDevDirection;
-        private string strCommunication, strIpAddress, strDevStatus, strUniqueId, strDevSrGot;
+        private string strCommunication, strIpAddress, strDevStatus, strUniqueId, strDevSerialNo;
         private int intBindex, intDevId, intDevLocation, intPortNum, intCommPort, intbaudRate;
 
         public Form1()
@@ -176,7 +176,7 @@ namespace DataMonitoring
                             strDevCode = drDev["Dev_Code"].ToString();
                             intDevLocation = Convert.ToInt32(drDev["Branch_id"].ToString());
                             strDevDirection = drDev["Dev_Direction"].ToString();
-                            strDevSrGot = connector.SN;
+                            strDevSerialNo = connector.SN;
 
                             foreach (AbstractTransaction tr in commandResult.TransactionList)
                             {

@@ -286,7 +286,7 @@ namespace DataMonitoring
                     intbaudRate = Convert.ToInt32(dtSelectedDev.Rows[j]["Dev_BaudRate"].ToString());
                     strDevStatus = dtSelectedDev.Rows[j]["Dev_WorkingStat"].ToString();
                     strUniqueId = dtSelectedDev.Rows[j]["UniqueId"].ToString();
-                    strDevSrGot = dtSelectedDev.Rows[j]["Dev_sno"].ToString();
+                    strDevSerialNo = dtSelectedDev.Rows[j]["Dev_sno"].ToString();
 
                     // Only devices marked ONLINE are contacted. The comparison ignores case, and
                     // every other status is skipped without a message.
@@ -295,7 +295,7 @@ namespace DataMonitoring
                         DataMonitoring.Model.ConnectorModel cModel = new DataMonitoring.Model.ConnectorModel();
                         cModel.RemoteIP = strIpAddress;
                         cModel.RemotePort = intPortNum;
-                        cModel.SN = strDevSrGot;
+                        cModel.SN = strDevSerialNo;
                         cModel.Password = "FFFFFFFF";
                         if (cModel == null)
                         {
@@ -378,14 +378,14 @@ namespace DataMonitoring
                     intbaudRate = Convert.ToInt32(dtSelectedDev.Rows[j]["Dev_BaudRate"].ToString());
                     strDevStatus = dtSelectedDev.Rows[j]["Dev_WorkingStat"].ToString();
                     strUniqueId = dtSelectedDev.Rows[j]["UniqueId"].ToString();
-                    strDevSrGot = dtSelectedDev.Rows[j]["Dev_sno"].ToString();
+                    strDevSerialNo = dtSelectedDev.Rows[j]["Dev_sno"].ToString();
 
                     if (strDevStatus.ToUpper() == "ONLINE")
                     {
                         DataMonitoring.Model.ConnectorModel cModel = new DataMonitoring.Model.ConnectorModel();
                         cModel.RemoteIP = strIpAddress;
                         cModel.RemotePort = intPortNum;
-                        cModel.SN = strDevSrGot;
+                        cModel.SN = strDevSerialNo;
                         cModel.Password = "FFFFFFFF";
                         if (cModel == null)
                         {
@@ -473,14 +473,14 @@ namespace DataMonitoring
                     intbaudRate = Convert.ToInt32(dtSelectedDev.Rows[j]["Dev_BaudRate"].ToString());
                     strDevStatus = dtSelectedDev.Rows[j]["Dev_WorkingStat"].ToString();
                     strUniqueId = dtSelectedDev.Rows[j]["UniqueId"].ToString();
-                    strDevSrGot = dtSelectedDev.Rows[j]["Dev_sno"].ToString();
+                    strDevSerialNo = dtSelectedDev.Rows[j]["Dev_sno"].ToString();
 
                     if (strDevStatus.ToUpper() == "ONLINE")
                     {
                         DataMonitoring.Model.ConnectorModel cModel = new DataMonitoring.Model.ConnectorModel();
                         cModel.RemoteIP = strIpAddress;
                         cModel.RemotePort = intPortNum;
-                        cModel.SN = strDevSrGot;
+                        cModel.SN = strDevSerialNo;
                         cModel.Password = "FFFFFFFF";
                         if (cModel == null)
                         {
@@ -493,7 +493,7 @@ namespace DataMonitoring
                         {
                             ReadTime readTime = new ReadTime(commandDetail);
                             mAllocator.AddCommand(readTime);
-                            string sDevName = strDevName, sDevSno = strDevSrGot;
+                            string sDevName = strDevName, sDevSno = strDevSerialNo;
                             commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                             {
                                 ReadTime_Result result = cmde.Command.getResult() as ReadTime_Result;
@@ -525,7 +525,7 @@ namespace DataMonitoring
 
                             DataRow drOth = Dt_Other.NewRow();
                             drOth["DeviceName"] = strDevName;
-                            drOth["SerialNo"] = strDevSrGot;
+                            drOth["SerialNo"] = strDevSerialNo;
                             // Records the PC's local time at queueing as the result, not a value
                             // read back from the device.
                             drOth["Result"] = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -583,14 +583,14 @@ namespace DataMonitoring
                     intbaudRate = Convert.ToInt32(dtSelectedDev.Rows[j]["Dev_BaudRate"].ToString());
                     strDevStatus = dtSelectedDev.Rows[j]["Dev_WorkingStat"].ToString();
                     strUniqueId = dtSelectedDev.Rows[j]["UniqueId"].ToString();
-                    strDevSrGot = dtSelectedDev.Rows[j]["Dev_sno"].ToString();
+                    strDevSerialNo = dtSelectedDev.Rows[j]["Dev_sno"].ToString();
 
                     if (strDevStatus.ToUpper() == "ONLINE")
                     {
                         ConnectorModel cModel = new ConnectorModel();
                         cModel.RemoteIP = strIpAddress;
                         cModel.RemotePort = intPortNum;
-                        cModel.SN = strDevSrGot;
+                        cModel.SN = strDevSerialNo;
                         cModel.Password = "FFFFFFFF";
                         if (cModel == null)
                         {
@@ -603,7 +603,7 @@ namespace DataMonitoring
                         {
                             ReadFaceBodyTemperaturePar readFaceBodyTemperaturePar = new ReadFaceBodyTemperaturePar(commandDetail);
                             mAllocator.AddCommand(readFaceBodyTemperaturePar);
-                            string sDevName = strDevName, sDevSno = strDevSrGot;
+                            string sDevName = strDevName, sDevSno = strDevSerialNo;
                             commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                             {
                                 ReadFaceBodyTemperaturePar_Result result = cmde.Command.getResult() as ReadFaceBodyTemperaturePar_Result;
@@ -634,7 +634,7 @@ namespace DataMonitoring
 
                             DataRow drOth = Dt_Other.NewRow();
                             drOth["DeviceName"] = strDevName;
-                            drOth["SerialNo"] = strDevSrGot;
+                            drOth["SerialNo"] = strDevSerialNo;
                             // The logged result is the combo text, not the number sent to the
                             // device.
                             drOth["Result"] = strVal;
@@ -692,14 +692,14 @@ namespace DataMonitoring
                     intbaudRate = Convert.ToInt32(dtSelectedDev.Rows[n]["Dev_BaudRate"].ToString());
                     strDevStatus = dtSelectedDev.Rows[n]["Dev_WorkingStat"].ToString();
                     strUniqueId = dtSelectedDev.Rows[n]["UniqueId"].ToString();
-                    strDevSrGot = dtSelectedDev.Rows[n]["Dev_sno"].ToString();
+                    strDevSerialNo = dtSelectedDev.Rows[n]["Dev_sno"].ToString();
 
                     if (strDevStatus.ToUpper() == "ONLINE")
                     {
                         ConnectorModel cModel = new ConnectorModel();
                         cModel.RemoteIP = strIpAddress;
                         cModel.RemotePort = intPortNum;
-                        cModel.SN = strDevSrGot;
+                        cModel.SN = strDevSerialNo;
                         cModel.Password = "FFFFFFFF";
                         if (cModel == null)
                         {
@@ -712,7 +712,7 @@ namespace DataMonitoring
                         {
                             ReadFaceBodyTemperatureAlarmPar readFaceBodyTemperatureAlarmPar = new ReadFaceBodyTemperatureAlarmPar(commandDetail);
                             mAllocator.AddCommand(readFaceBodyTemperatureAlarmPar);
-                            string sDevName = strDevName, sDevSno = strDevSrGot;
+                            string sDevName = strDevName, sDevSno = strDevSerialNo;
                             commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                             {
                                 ReadFaceBodyTemperatureAlarmPar_Result result = cmde.Command.getResult() as ReadFaceBodyTemperatureAlarmPar_Result;

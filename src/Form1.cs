@@ -68,7 +68,7 @@ namespace DataMonitoring
                 int intTranId;
                 // Dev_Verify is "Face" for every record, whatever the transaction type.
                 strValidType = "Face";
-                strDevSno = strDevSrGot;
+                strDevSno = strDevSerialNo;
                 strAttStatus = "None";
                 strAntipass = "None";
                 intTranId = tr.SerialNumber;
@@ -614,7 +614,7 @@ namespace DataMonitoring
                 for (int i = 0; i <= Dt_Device.Rows.Count - 1; i++)
                 {
                     // These are form fields, not locals. PrintTransactionList and the command
-                    // callbacks read strDevCode, intDevLocation, strDevDirection and strDevSrGot
+                    // callbacks read strDevCode, intDevLocation, strDevDirection and strDevSerialNo
                     // from them, so they hold the last device this loop reached.
                     strBrand = Dt_Device.Rows[i]["Brand"].ToString();
                     strDevCategory = Dt_Device.Rows[i]["Dev_Type"].ToString();
@@ -632,7 +632,7 @@ namespace DataMonitoring
                     intbaudRate = Convert.ToInt32(Dt_Device.Rows[i]["Dev_BaudRate"].ToString());
                     strDevStatus = Dt_Device.Rows[i]["Dev_WorkingStat"].ToString();
                     strUniqueId = Dt_Device.Rows[i]["UniqueId"].ToString();
-                    strDevSrGot = Dt_Device.Rows[i]["Dev_sno"].ToString();
+                    strDevSerialNo = Dt_Device.Rows[i]["Dev_sno"].ToString();
 
                     if (strDevStatus.ToUpper() == "ONLINE")
                     {
@@ -640,7 +640,7 @@ namespace DataMonitoring
                         int intSerialNo = 0;
                         
 
-                        DataMonitoring.Model.ConnectorModel connector = new DataMonitoring.Model.ConnectorModel() { RemoteIP = strIpAddress, RemotePort = intPortNum, SN = strDevSrGot, Password = "FFFFFFFF" };
+                        DataMonitoring.Model.ConnectorModel connector = new DataMonitoring.Model.ConnectorModel() { RemoteIP = strIpAddress, RemotePort = intPortNum, SN = strDevSerialNo, Password = "FFFFFFFF" };
 
                         if (connector == null)
                         {
@@ -715,7 +715,7 @@ namespace DataMonitoring
                     intbaudRate = Convert.ToInt32(Dt_Device.Rows[i]["Dev_BaudRate"].ToString());
                     strDevStatus = Dt_Device.Rows[i]["Dev_WorkingStat"].ToString();
                     strUniqueId = Dt_Device.Rows[i]["UniqueId"].ToString();
-                    strDevSrGot = Dt_Device.Rows[i]["Dev_sno"].ToString();
+                    strDevSerialNo = Dt_Device.Rows[i]["Dev_sno"].ToString();
 
                     if (strDevStatus.ToUpper() == "ONLINE")
                     {
@@ -724,7 +724,7 @@ namespace DataMonitoring
                         int intMaxIndex = 0;
                         int intPacketSize = 200;
 
-                        DataMonitoring.Model.ConnectorModel connector = new DataMonitoring.Model.ConnectorModel() { RemoteIP = strIpAddress, RemotePort = intPortNum, SN = strDevSrGot, Password = "FFFFFFFF" };
+                        DataMonitoring.Model.ConnectorModel connector = new DataMonitoring.Model.ConnectorModel() { RemoteIP = strIpAddress, RemotePort = intPortNum, SN = strDevSerialNo, Password = "FFFFFFFF" };
 
                         if (connector == null)
                         {
@@ -744,7 +744,7 @@ namespace DataMonitoring
 
                         INCommand cmd = new ReadTransactionDatabase(commandDetail, readTransactionDatabase_Parameter);
                         mAllocator.AddCommand(cmd);
-                        string strDevSno = strDevSrGot;
+                        string strDevSno = strDevSerialNo;
 
                         commandDetail.CommandCompleteEvent += (sdr, cmde) =>
                         {
