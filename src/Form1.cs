@@ -772,12 +772,12 @@ namespace DataMonitoring
                                     {
                                         // Every record gets a row, but only body-temperature records
                                         // get a Temperature value.
-                                        DataRow drNewTblPunch = Ds_GridRec.Tables["Tbl_Temp"].NewRow();
-                                        PrintTransactionTemperature(tr, drNewTblPunch);
-                                        drNewTblPunch["tran_id"] = tr.SerialNumber;
+                                        DataRow drNewTblTemp = Ds_GridRec.Tables["Tbl_Temp"].NewRow();
+                                        PrintTransactionTemperature(tr, drNewTblTemp);
+                                        drNewTblTemp["tran_id"] = tr.SerialNumber;
                                         // The serial of the device this command was queued for.
-                                        drNewTblPunch["dev_sno"] = strDevSno;
-                                        Ds_GridRec.Tables["Tbl_Temp"].Rows.Add(drNewTblPunch);
+                                        drNewTblTemp["dev_sno"] = strDevSno;
+                                        Ds_GridRec.Tables["Tbl_Temp"].Rows.Add(drNewTblTemp);
                                     }
                                 }));
 
