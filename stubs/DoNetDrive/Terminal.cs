@@ -5,8 +5,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
 using DoNetDrive.Protocol.Door.Door8800.SystemParameter.TCPSetting;
+using DoNetDrive.Protocol.Door.Door8800.Transaction;
 using DoNetDrive.Protocol.Fingerprint.Data;
 using DoNetDrive.Protocol.Fingerprint.Data.Transaction;
+using DoNetDrive.Protocol.Fingerprint.Transaction;
 using DoNetDrive.Protocol.Transaction;
 
 namespace DoNetDrive.Core
@@ -88,7 +90,7 @@ namespace DoNetDrive.Core
             foreach (XElement r in root.Elements("Card"))
             {
                 int serial = (int)r.Attribute("Serial");
-                terminal.Database(1).Add(new CardTransaction
+                terminal.Database((int)e_TransactionDatabaseType.OnCardTransaction).Add(new CardTransaction
                 {
                     SerialNumber = serial,
                     TransactionDate = (DateTime)r.Attribute("Date"),
@@ -99,7 +101,7 @@ namespace DoNetDrive.Core
             }
             foreach (XElement r in root.Elements("Temperature"))
             {
-                terminal.Database(4).Add(new BodyTemperatureTransaction
+                terminal.Database((int)TransactionDatabaseType.BODY_TEMPERATURE).Add(new BodyTemperatureTransaction
                 {
                     SerialNumber = (int)r.Attribute("Serial"),
                     TransactionDate = (DateTime)r.Attribute("Date"),
